@@ -426,6 +426,7 @@ public class Character : MonoBehaviour {
     }
 
     public void SetCameraOnCharacter() {
+        mainCamera.transform.position = new Vector3(transform.position.x, transform.position.y, mainCamera.transform.position.z);
     }
 
     /// <summary>

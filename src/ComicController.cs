@@ -60,6 +60,7 @@ public class ComicController : MonoBehaviour {
     void FixedUpdate()
     {
         float currentSceneTime = Time.time - startingTime;
+        pageTimeTracker += Time.deltaTime;
         if (nextRequested)
         {
             // A requested skip advances only while pageTimeTracker is below timePerSegment - 1,
