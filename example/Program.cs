@@ -79,15 +79,15 @@ public static class Program {
     }
 
     /// <summary>
-    /// Runs frames until no shot is about and the hero has stood still, jumped and crawled to the
-    /// end, for a second.
+    /// Runs frames until no shot is about and the hero, done jumping and crawling, and the camera
+    /// have stood still for a second.
     /// </summary>
     public static void RunUntilRest() {
         for (int frame = 0, still = 0; frame < 3000 && still < 50; frame++) {
-            GameObject hero = GameObject.FindGameObjectWithTag("Player");
-            Vector3 before = hero.transform.position;
+            Transform hero = GameObject.FindGameObjectWithTag("Player").transform, camera = Object.FindObjectOfType<Camera>().transform;
+            Vector3 before = hero.position, view = camera.position;
             Host.Step();
-            bool moved = Vector3.Distance(before, hero.transform.position) > 0;
+            bool moved = Vector3.Distance(before, hero.position) > 0 || Vector3.Distance(view, camera.position) > 0.001f;
             still = moved || GameObject.Find("Gwop") != null ? 0 : still + 1;
         }
     }

@@ -90,7 +90,7 @@ public static class Scenes {
     /// CreateProjectile, "jump" Jumping and "happy" LevelCompleteEvent.
     /// </summary>
     static GameObject Hero() {
-        GameObject hero = new GameObject("Gweep") { tag = "Player", layer = 9 };
+        GameObject hero = new GameObject("Hero") { tag = "Player", layer = 9 };
         hero.AddComponent<Rigidbody2D>();
         hero.AddComponent<PolygonCollider2D>();
         hero.AddComponent<SpriteRenderer>();

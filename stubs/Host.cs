@@ -56,15 +56,15 @@ namespace UnityEngine
             Collect(g, tree);
             foreach (GameObject o in tree)
             {
-                o.destroyed = true;
                 objects.Remove(o);
-            }
-            foreach (GameObject o in tree)
-            {
                 foreach (Component c in o.components)
                 {
                     Call(c, "OnDestroy", null);
                 }
+            }
+            foreach (GameObject o in tree)
+            {
+                o.destroyed = true;
             }
         }
 
