@@ -1,7 +1,7 @@
 // Stand-in for the game engine (not the engine itself): the host's part. It keeps the scene's
-// objects, steps frames (OnEnable and Start for new behaviours, FixedUpdate, a physics step, Update)
-// with time advancing by a fixed step, sends the scripts' messages by name, and loads scenes by
-// asking the run to build them.
+// objects, steps frames (OnEnable and Start for new behaviours, FixedUpdate, a physics step, Update,
+// then the animation events) with time advancing by a fixed step, sends the scripts' messages by
+// name, and loads scenes by asking the run to build them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

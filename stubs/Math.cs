@@ -57,7 +57,6 @@ namespace UnityEngine
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
     public struct Quaternion

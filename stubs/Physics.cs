@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         Vector2 v;
         bool sleeping;
-        public float mass = 1;
         public RigidbodyConstraints2D constraints;
 
         /// <summary>A new velocity other than zero wakes the body.</summary>
@@ -39,9 +38,10 @@ namespace UnityEngine
         public bool IsSleeping() => sleeping;
         public bool IsAwake() => !sleeping;
 
+        /// <summary>An impulse, on a body of unit mass.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            v = v + force / mass;
+            v = v + force;
             sleeping = false;
         }
     }
@@ -182,9 +182,10 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (var (a, b) in touching.Where(p => !now.Contains(p) && !p.Item1.isTrigger && !p.Item2.isTrigger))
+            foreach (var (a, b) in touching.Where(p => !now.Contains(p)))
             {
-                Send(a, b, "OnCollisionExit2D", false);
+                bool trigger = a.isTrigger || b.isTrigger;
+                Send(a, b, trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", trigger);
             }
             touching = now;
         }
