@@ -56,6 +56,19 @@ public abstract class GameTest {
         Host.Step();
     }
 
+    /// <summary>Presses Fire1 on the hero and holds it there for over a second.</summary>
+    protected static void HoldOnHero() {
+        Program.PointAt(Hero.transform.position);
+        Input.Press("Fire1");
+        Host.Run(60);
+    }
+
+    protected static void ReleaseOver(GameObject g) {
+        Program.PointAt(g.transform.position);
+        Host.Step();
+        Release();
+    }
+
     protected static void Release() {
         Input.Release("Fire1");
         Host.Step();

@@ -72,14 +72,10 @@ public class JobTests : GameTest {
         Rigidbody2D bendable = Body("Bendable", new Vector3(50, 5, 0)).GetComponent<Rigidbody2D>();
         bendable.constraints = RigidbodyConstraints2D.FreezeAll;
         Character character = Character;
-        Program.PointAt(Hero.transform.position);
-        Input.Press("Fire1");
-        Host.Run(60);
+        HoldOnHero();
         Assert.False(character.strawShot.activeInHierarchy);
         Assert.Equal(Hero.transform.position + character.shotSelect1, character.spoonShot.transform.position);
-        Program.PointAt(character.spoonShot.transform.position);
-        Host.Step();
-        Release();
+        ReleaseOver(character.spoonShot);
         Assert.True(Hero.GetComponent<Animator>().bools["spoon"]);
         Assert.Equal(RigidbodyConstraints2D.None, bendable.constraints);
     }

@@ -32,12 +32,8 @@ public class RuleTests : GameTest {
         Release();
         Assert.Equal(3, Shot.velocity.magnitude, 3);
         Program.RunUntilRest();
-        Program.PointAt(Hero.transform.position);
-        Input.Press("Fire1");
-        Host.Run(60);
-        Program.PointAt(Character.spoonShot.transform.position);
-        Host.Step();
-        Release();
+        HoldOnHero();
+        ReleaseOver(Character.spoonShot);
         Drag(new Vector3(-10, 0, 0));
         Assert.Equal(7, Character.trajectoryPoints.Count(d => d.GetComponent<Renderer>().enabled));
         Release();
@@ -50,30 +46,21 @@ public class RuleTests : GameTest {
         Level();
         Character character = Character;
         BoxCollider2D breakable = Make("Breakable", new Vector3(60, 0, 0)).AddComponent<BoxCollider2D>();
-        Program.PointAt(Hero.transform.position);
-        Input.Press("Fire1");
-        Host.Run(60);
-        Assert.False(character.spoonShot.activeInHierarchy || character.strawShot.activeInHierarchy);
+        HoldOnHero();
+        Assert.True(character.dragging);
         Persistance.LoadInstance().latestLevel = 13;
         Host.Run(2);
         Assert.True(character.spoonShot.activeInHierarchy && character.strawShot.activeInHierarchy);
-        Program.PointAt(character.strawShot.transform.position);
-        Host.Step();
-        Release();
+        ReleaseOver(character.strawShot);
         Assert.True(breakable.isTrigger);
 
-        Program.PointAt(Hero.transform.position);
-        Input.Press("Fire1");
-        Host.Run(60);
+        HoldOnHero();
         Release();
         Host.Step();
         Assert.False(character.regularShot.activeInHierarchy);
         Assert.True(breakable.isTrigger);
-        Input.Press("Fire1");
-        Host.Run(60);
-        Program.PointAt(character.regularShot.transform.position);
-        Host.Step();
-        Release();
+        HoldOnHero();
+        ReleaseOver(character.regularShot);
         Assert.False(breakable.isTrigger);
     }
 
