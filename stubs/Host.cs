@@ -22,7 +22,6 @@ namespace UnityEngine
 
         internal static void Add(GameObject g)
         {
-            g.inScene = true;
             objects.Add(g);
             foreach (Transform child in g.transform.children)
             {
@@ -34,7 +33,6 @@ namespace UnityEngine
         /// Instantiate brings in.</summary>
         public static GameObject Prefab(GameObject g)
         {
-            g.inScene = false;
             objects.Remove(g);
             foreach (Transform child in g.transform.children)
             {

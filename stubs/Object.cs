@@ -77,10 +77,6 @@ namespace UnityEngine
             {
                 b.started = b.enableSent = false;
             }
-            if (copy is GameObject g)
-            {
-                g.inScene = false;
-            }
             map[this] = copy;
             return copy;
         }
@@ -137,7 +133,6 @@ namespace UnityEngine
     {
         internal List<Component> components = new List<Component>();
         internal bool activeSelf = true;
-        internal bool inScene;
         internal bool keepOnLoad;
         public string tag = "Untagged";
         public int layer;
