@@ -10,6 +10,7 @@ public class CameraControl : MonoBehaviour {
     [HideInInspector]
     public static bool bCanPan = false;
     bool bPanning;
+    bool panPressed;
     Vector3 v3StartPanPos;
     Vector3 v3PanningPrevPivotPos;
     GameObject player;
@@ -31,6 +32,13 @@ public class CameraControl : MonoBehaviour {
     {
     }
 
+    // The press lasts one rendered frame, which may have no fixed step, so it is kept until the
+    // next FixedUpdate reads it.
+    void Update()
+    {
+        panPressed |= Input.GetMouseButtonDown(0);
+    }
+
     void FixedUpdate()
     {
         GameObject player = GameObject.FindGameObjectWithTag("Player");
@@ -42,7 +50,7 @@ public class CameraControl : MonoBehaviour {
         {
 
 
-            if(bCanPan && Input.GetMouseButtonDown(0))
+            if(bCanPan && panPressed)
             {
                 bPanning = true;
                 v3StartPanPos = mainCamera.ScreenToWorldPoint(Input.mousePosition);
@@ -95,6 +103,7 @@ public class CameraControl : MonoBehaviour {
                 mainCamera.transform.position = new Vector3(nextPos.x, nextPos.y, mainCamera.transform.position.z);
             }
         }
+        panPressed = false;
     }
 	
 }

@@ -355,7 +355,7 @@ public class Character : MonoBehaviour {
                 currentThrowVector = GetForceFrom(transform.position, mainCamera.ScreenToWorldPoint(aimPosition));
                 if (IsAimingLeft())
                 {
-                    transform.rotation = new Quaternion(0, 180, 0, 1);
+                    transform.rotation = Quaternion.AngleAxis(180, Vector3.up);
                 }
                 else{
                     transform.rotation = new Quaternion(0, 0, 0, 1);
@@ -372,6 +372,7 @@ public class Character : MonoBehaviour {
         {
             outlineEffect = mainCamera.GetComponent<OutlineEffect>();
             outlineEffect.outlineRenderers.Add(GetComponent<SpriteRenderer>());
+            outlineEffect.enabled = true;
         }
         else
         {

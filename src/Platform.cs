@@ -45,7 +45,7 @@ public class Platform : MonoBehaviour {
 					character.transform.rotation = new Quaternion (0, 0, 0, 1);
 				} else if (targetPosition.x > transform.position.x) {
 					targetPosition = new Vector3 (targetPosition.x - 0.01f, targetPosition.y, targetPosition.z);
-					character.transform.rotation = new Quaternion (0, 180, 0, 1);
+					character.transform.rotation = Quaternion.AngleAxis (180, Vector3.up);
 				}
 				character.transform.position = targetPosition;					
 				character.GetComponent<Animator> ().SetBool ("crawl", true);

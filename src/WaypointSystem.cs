@@ -72,6 +72,7 @@ public class WaypointSystem : MonoBehaviour {
         {
             GetComponent<SoundPlayer>().PlayRandomSound();
         }
+        lastSegment = currentSegment;
 
 		float segmentStartTime = currentSegment * timePerSegment;
 
@@ -102,9 +103,8 @@ public class WaypointSystem : MonoBehaviour {
 
 
 
-        // The lerp fraction is raw seconds into the segment, clamped to 1, so each move finishes
-        // after one second.
-        position = Vector3.Lerp(targetVector, nextVector, diffTime - segmentStartTime);
+        // The lerp fraction is the share of timePerSegment gone in the segment, clamped to 1.
+        position = Vector3.Lerp(targetVector, nextVector, (diffTime - segmentStartTime) / timePerSegment);
 
         // Keeps target's own z so camera depth is kept.
         target.transform.localPosition = new Vector3(position.x, position.y, target.transform.localPosition.z);

@@ -103,8 +103,9 @@ namespace UnityEngine
             m?.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { argument });
         }
 
-        /// <summary>One frame.</summary>
-        public static void Step()
+        /// <summary>One frame; without a fixed step it is a frame drawn between two fixed steps:
+        /// no FixedUpdate, no physics, and the fixed clock stays.</summary>
+        public static void Step(bool fixedStep = true)
         {
             List<MonoBehaviour> behaviours = Active().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
             Func<MonoBehaviour, bool> running = b => b.Alive && b.enabled && b.gameObject.activeInHierarchy;
@@ -121,11 +122,14 @@ namespace UnityEngine
                     Call(b, "Start", null);
                 }
             }
-            foreach (MonoBehaviour b in behaviours.Where(b => b.started && running(b)))
+            foreach (MonoBehaviour b in behaviours.Where(b => fixedStep && b.started && running(b)))
             {
                 Call(b, "FixedUpdate", null);
             }
-            Physics2D.Step(FixedStep);
+            if (fixedStep)
+            {
+                Physics2D.Step(FixedStep);
+            }
             foreach (MonoBehaviour b in behaviours.Where(b => b.started && running(b)))
             {
                 Call(b, "Update", null);
@@ -135,7 +139,7 @@ namespace UnityEngine
                 a.Animate();
             }
             Input.EndFrame(false);
-            Time.time += FixedStep;
+            Time.time += fixedStep ? FixedStep : 0;
             if (SceneManager.pending is int index)
             {
                 SceneManager.pending = null;

@@ -12,7 +12,7 @@ public class JobTests : GameTest {
     public void Aim_faces_away_from_the_pointer_shows_the_dots_and_release_throws() {
         Level();
         Drag(new Vector3(2, -1, 0));
-        Assert.Equal(180, Hero.transform.rotation.y);
+        Assert.Equal(1, Hero.transform.rotation.y, 4);
         Assert.Equal(4, Character.trajectoryPoints.Count(d => d.GetComponent<Renderer>().enabled));
         Release();
         Assert.Contains("regular_throw", Triggers(Hero));
@@ -215,7 +215,7 @@ public class JobTests : GameTest {
         WaypointSystem waypoints = tour.AddComponent<WaypointSystem>();
         waypoints.target = GameObject.Find("Main Camera");
         waypoints.waypoints = new List<GameObject> { Make("A", new Vector3(0, 10, 0)), Make("B", new Vector3(10, 10, 0)), Make("C", new Vector3(20, 10, 0)) };
-        waypoints.timePerSegment = 1;
+        waypoints.timePerSegment = 2;
         tour.SetActive(false);
         GameObject pipe = Make("Pipe", new Vector3(1.5f, 2.3f, 0));
         pipe.AddComponent<BoxCollider2D>().isTrigger = true;
@@ -228,12 +228,15 @@ public class JobTests : GameTest {
         StepUntil(() => tour.activeInHierarchy);
         Rigidbody2D shot = Shot;
         Assert.True(shot.IsSleeping());
-        Host.Run(25);
-        Assert.InRange(CameraAt.x, 1, 9);
+        Host.Run(50);
+        Assert.InRange(CameraAt.x, 4, 6);
         Assert.Equal(10, CameraAt.y);
         Assert.False(sound.isPlaying);
-        Host.Run(30);
+        Host.Run(60);
         Assert.True(sound.isPlaying);
+        sound.Stop();
+        Host.Step();
+        Assert.False(sound.isPlaying);
         StepUntil(() => !tour.activeInHierarchy);
         Assert.Equal(exit.transform.position.x, shot.transform.position.x, 2);
         Assert.Equal(exit.transform.position.y, shot.transform.position.y, 2);
@@ -251,6 +254,7 @@ public class JobTests : GameTest {
         float followed = CameraAt.x;
         Program.PointAt(Hero.transform.position + new Vector3(3, 0, 0));
         Input.Press("Fire1");
+        Host.Step(false);
         Host.Step();
         Program.PointAt(Hero.transform.position + new Vector3(5, 0, 0));
         Host.Run(50);
