@@ -122,12 +122,12 @@ namespace UnityEngine
                     Call(b, "Start", null);
                 }
             }
-            foreach (MonoBehaviour b in behaviours.Where(b => fixedStep && b.started && running(b)))
-            {
-                Call(b, "FixedUpdate", null);
-            }
             if (fixedStep)
             {
+                foreach (MonoBehaviour b in behaviours.Where(b => b.started && running(b)))
+                {
+                    Call(b, "FixedUpdate", null);
+                }
                 Physics2D.Step(FixedStep);
             }
             foreach (MonoBehaviour b in behaviours.Where(b => b.started && running(b)))
