@@ -21,7 +21,6 @@ public class CameraControl : MonoBehaviour {
     float journeyLength;
     // Use this for initialization
     void Start () {
-        GameObject player = GameObject.FindGameObjectWithTag("Player");
         mainCamera = FindObjectOfType<Camera>();
         Vector3 finishPosition = GameObject.FindGameObjectWithTag("Finish").transform.position;
         mainCamera.transform.position = new Vector3(finishPosition.x, finishPosition.y, mainCamera.transform.position.z);

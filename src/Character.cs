@@ -109,7 +109,7 @@ public class Character : MonoBehaviour {
         // HideAllProjectilePathPoints hides them.
         for (int i = 0; i < numOfTrajectoryPoints; ++i)
         {
-            GameObject dot = (GameObject)Instantiate(TrajectoryPointPrefeb);
+            GameObject dot = Instantiate(TrajectoryPointPrefeb);
             dot.transform.parent = gameObject.transform;
             dot.GetComponent<Renderer>().enabled = false;
             trajectoryPoints.Insert(i, dot);
@@ -469,18 +469,7 @@ public class Character : MonoBehaviour {
     public void CreateProjectile()
     {
         HideAllProjectilePathPoints();
-        float direction = 1;
-        Vector3 instantiatePosition;
-        instantiatePosition = transform.position;
-        if (IsAimingLeft())
-        {
-            direction = -1;
-        }
-        else
-        {
-            direction = 1;
-        }   
-        GameObject newShot =(GameObject)Instantiate(Resources.Load("Gwop"),instantiatePosition,Quaternion.identity);
+        GameObject newShot =(GameObject)Instantiate(Resources.Load("Gwop"),transform.position,Quaternion.identity);
 
         Rigidbody2D rb = newShot.GetComponent<Rigidbody2D>();
         Projectile projectile = newShot.GetComponent<Projectile>();

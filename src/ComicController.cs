@@ -59,7 +59,6 @@ public class ComicController : MonoBehaviour {
 
     void FixedUpdate()
     {
-        float currentSceneTime = Time.time - startingTime;
         pageTimeTracker += Time.deltaTime;
         if (nextRequested)
         {
