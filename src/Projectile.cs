@@ -83,7 +83,7 @@ public class Projectile : MonoBehaviour {
         }
 
         if (rotate && v.magnitude > 1.5) {
-            float angle =Mathf.Atan2(v.y, v.x) * 180 / Mathf.PI;
+            float angle =Mathf.Atan2(v.y, v.x) * Mathf.Rad2Deg;
             transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
 
