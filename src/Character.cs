@@ -68,13 +68,13 @@ public class Character : MonoBehaviour {
     }
 
     /// <summary>
-    /// paused is the animator speed. A value of 0 stores the velocity and sleeps the body; any
+    /// animationSpeed is the animator speed. A value of 0 stores the velocity and sleeps the body; any
     /// other value wakes it and restores that velocity.
     /// </summary>
-    internal void PauseToggle(float paused)
+    internal void PauseToggle(float animationSpeed)
     {
-        animator.SetFloat("animation_speed", paused);
-        if (paused == 0)
+        animator.SetFloat("animation_speed", animationSpeed);
+        if (animationSpeed == 0)
         {
             pauseVelocity = GetComponent<Rigidbody2D>().velocity;
             GetComponent<Rigidbody2D>().Sleep();

@@ -44,12 +44,11 @@ public class Projectile : MonoBehaviour {
         puzzlePipeTravel = true;
     }
 
-    internal void PauseToggle(float paused)
+    internal void PauseToggle(float animationSpeed)
     {
-        // paused is used as the animation speed: 0 freezes, any other value resumes and restores
-        // the saved velocity.
-        animator.SetFloat("animation_speed", paused);
-        if (paused == 0)
+        // A speed of 0 freezes, any other value resumes and restores the saved velocity.
+        animator.SetFloat("animation_speed", animationSpeed);
+        if (animationSpeed == 0)
         {
             pauseVelocity = GetComponent<Rigidbody2D>().velocity;
             GetComponent<Rigidbody2D>().Sleep();

@@ -53,11 +53,11 @@ public class RatingPanel : MonoBehaviour {
         }
 	}
 
-    private void ToastPanelToggle(int v)
+    private void ToastPanelToggle(int rating)
     {
 
         // Adds a fresh animated toast under iconPanel each time the panel is enabled.
-        GameObject animation = Instantiate(animatedToasts[v]);
+        GameObject animation = Instantiate(animatedToasts[rating]);
         animation.transform.SetParent(iconPanel.transform, false);
 
     }
