@@ -69,9 +69,9 @@ public class CameraControl : MonoBehaviour {
             float smoothTime = 0.7f;
             if (player != null)
             {
-                Vector3 playerTmp = player.transform.position + pivotPoint; 
-                float posX = Mathf.SmoothDamp(mainCamera.transform.position.x, (playerTmp).x, ref vel.x, smoothTime);
-                float posY = Mathf.SmoothDamp(mainCamera.transform.position.y, (playerTmp).y, ref vel.y, smoothTime);
+                Vector3 followPoint = player.transform.position + pivotPoint; 
+                float posX = Mathf.SmoothDamp(mainCamera.transform.position.x, followPoint.x, ref vel.x, smoothTime);
+                float posY = Mathf.SmoothDamp(mainCamera.transform.position.y, followPoint.y, ref vel.y, smoothTime);
                 if (faceLeft)
                 {
                     // offset is a local reset to 0.1 each step, so facing left gives -0.1, not a
@@ -85,9 +85,9 @@ public class CameraControl : MonoBehaviour {
             if (player != null && !bPanning)
             {
                 pivotPoint = Vector3.zero;
-                Vector3 playerTmp = player.transform.position;
-                float posX = Mathf.SmoothDamp(mainCamera.transform.position.x, (playerTmp).x, ref vel.x, smoothTime);
-                float posY = Mathf.SmoothDamp(mainCamera.transform.position.y, (playerTmp).y, ref vel.y, smoothTime);
+                Vector3 followPoint = player.transform.position;
+                float posX = Mathf.SmoothDamp(mainCamera.transform.position.x, followPoint.x, ref vel.x, smoothTime);
+                float posY = Mathf.SmoothDamp(mainCamera.transform.position.y, followPoint.y, ref vel.y, smoothTime);
                 mainCamera.transform.position = new Vector3(posX + offset, posY, mainCamera.transform.position.z);
             }
         }
